@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ProjectorToolkit;
+using ProjectorToolkit.Elements;
+using ProjectorToolkit.World;
+using ProjectorToolkit.Relations;
+namespace CalgaryMap {
+    /// <summary>
+    /// Displays a map on a multi-projector environment.
+    /// </summary>
+    public class Program {
+        // distance at which to start displaying high res map
+        private const int MAX_HIGH_RES_DISTANCE = 1000;
+
+        // configuration of map tiles
+        private const int ROW_TILE_COUNT = 8;
+        private const int COL_TILE_COUNT = 8;
+        private const int TILE_SIZE_X = 430;
+        private const int TILE_SIZE_Y = 430;
+
+        // rows and columns outside of display on each side;
+        private const int ROWS_OUTSIDE_DISPLAY = 3;
+        private const int COLS_OUTSIDE_DISPLAY = 3;
+
+        private IEnvironment env;
+        private List<String> highResTileNames;
+
+        /// <summary>
+        /// The constructor is not shown here; Main only creates the instance.
+        /// </summary>
+        static void Main(string[] args) {
+            new Program();
+        }
+
+        /// <summary>
+        /// Blacks out one of two overlapping displays depending on the number of overlapping pixels
+        /// and shows or hides the high resolution map tiles on the second display.
+        /// </summary>
+        private void OverlappingCallback(object sender, ProjectorToolkit.Relations.OverlappingDisplayRelationEventArgs e) {
+            // hide the high res map if the first display overlaps at least as much as the second
+            if (e.DisplayArgs1.NumberOfOverlappingPixels >= e.DisplayArgs2.NumberOfOverlappingPixels) {
+                // remove blackout from first display and black out the second one
+                e.Display1.RemoveBlackout(((AbstractWorld)env.World).GetNameOf(e.Display2));
+                // Level 1 is the same value the else branch uses for ratios of 0.8 and below.
+                e.Display2.AddBlackout(((AbstractWorld)env.World).GetNameOf(e.Display1),1);
+                foreach (String tileName in highResTileNames) {
+                    e.Display2.HideElement(tileName);
+                }
+            }
+            else {
+                // calculate blackout from the ratio of overlapping pixels
+                double blackout = 1;
+                // Ratio of the smaller overlap to the larger one. It is at most 1, and reaches 1
+                // only when both displays report the same count.
+                double diff = Math.Min(e.DisplayArgs1.NumberOfOverlappingPixels,e.DisplayArgs2.NumberOfOverlappingPixels)/Math.Max(e.DisplayArgs1.NumberOfOverlappingPixels,e.DisplayArgs2.NumberOfOverlappingPixels);
+                if (diff > 0.8) {
+                    // Blackout fades from full to none as the overlaps approach equality. For
+                    // example, a ratio of 0.9 gives 0.5, a ratio of 1 gives 0, and a ratio of 0.8
+                    // or below keeps 1.
+                    blackout = (1-diff)*5;
+                }
+
+                // remove blackout from other display and show high res map
+                e.Display2.RemoveBlackout(((AbstractWorld)env.World).GetNameOf(e.Display1));
+                // Each blackout is keyed by the other display's name, so the matching
+                // RemoveBlackout calls must use the same name to lift it.
+                e.Display1.AddBlackout(((AbstractWorld)env.World).GetNameOf(e.Display2), blackout);
+                foreach (String tileName in highResTileNames) {
+                    e.Display2.ShowElement(tileName);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Removes the blackout from both displays and hides the high res map
+        /// </summary>
+        private void OverlappingEnd(object sender, ProjectorToolkit.Relations.OverlappingDisplayRelationEventArgs e) {
+            // Both directions are cleared because either display may hold the blackout, depending
+            // on which branch ran last.
+            e.Display1.RemoveBlackout(((AbstractWorld)env.World).GetNameOf(e.Display2));
+            e.Display2.RemoveBlackout(((AbstractWorld)env.World).GetNameOf(e.Display1));
+            foreach (String tileName in highResTileNames) {
+                e.Display2.HideElement(tileName);
+            }
+        }
+    }
+}

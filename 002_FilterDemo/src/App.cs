@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+using ProjectorToolkit;
+using ProjectorToolkit.Elements;
+using ProjectorToolkit.World;
+using ProjectorToolkit.Cursors;
+using ProjectorToolkit.Filter;
+
+namespace FilterDemo
+{
+    /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}

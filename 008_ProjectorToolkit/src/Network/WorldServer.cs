@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+
+using ProjectorToolkit.World;
+using GroupLab.iNetwork;
+using GroupLab.iNetwork.Tcp;
+using System.Net;
+using System.Diagnostics;
+using ProjectorToolkit.Elements;
+
+namespace ProjectorToolkit.Network
+{
+    /// <summary>
+    /// Sends a full snapshot of the world, then every focus message sent so far, to each newly
+    /// connected client.
+    /// </summary>
+    public class WorldServer : BufferServer
+    {
+        // Keep track of sent world focus messages
+        protected List<Message> focusMessages = new List<Message>();
+
+        // List of connections that are currently getting all data
+        // Will not recieve any new broadcast messages
+        protected List<Connection> newConnection = new List<Connection>();
+
+        #region Constructor
+        /// <summary>
+        /// Default constructor for WorldServer that uses the default address
+        /// </summary>
+        public WorldServer() : base() { }
+
+        /// <summary>
+        /// Constructor for WorldServer that uses <paramref name="ip"/>
+        /// </summary>
+        public WorldServer(IPAddress ip) : base(ip) { }
+
+        /// <summary>
+        /// Constructor for WorldServer that uses <paramref name="ip"/> and <paramref name="port"/>
+        /// </summary>
+        public WorldServer(IPAddress ip, int port) : base(ip, port) { }
+        #endregion
+
+        /// <summary>
+        /// While the snapshot is being sent the new connection is excluded from broadcasts, so it
+        /// does not get updates ahead of its snapshot.
+        /// </summary>
+        protected override void OnConnect(Server server, ConnectionEventArgs args)
+        {
+            // Ignore future broadcast messages
+            newConnection.Add(args.Connection);
+
+            // Update base class
+            base.OnConnect(server, args);
+
+            // Send all current elements
+            foreach (AbstractElement element in ServerWorld.Instance.Elements)
+            {
+                var msg = ServerWorld.Instance.UpdateMessageForElement(element);
+
+                // Send the message back
+                args.Connection.SendMessage(msg);
+            }
+
+            // Send all focus messages
+            foreach (var msg in focusMessages)
+            {
+                // Send the message back
+                args.Connection.SendMessage(msg);
+            }
+
+           // Stop ignore future broadcast messages
+            newConnection.Remove(args.Connection);
+        }
+
+        public void Send(Message msg, List<Connection> excluded)
+        {
+            Debug.Assert(msg != null);
+
+            // Keep track of sent focus messages
+            if (msg.Name.Equals("WorldFocus"))
+                focusMessages.Add(msg);
+
+            try
+            {
+                var mergedExclusions = new List<Connection>(excluded);
+                // Connections still receiving their snapshot are excluded.
+                mergedExclusions.AddRange(newConnection);
+
+                Broadcast(msg, mergedExclusions);
+            }
+
+            catch (Exception) { }
+        }
+    }
+}
