@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using ProjectorToolkit;
 using ProjectorToolkit.Elements;
 using ProjectorToolkit.World;
-using ProjectorToolkit.Cursors;
 using ProjectorToolkit.Filter;
 using Xceed.Wpf.Toolkit;
 

@@ -3,7 +3,6 @@ using System.Windows.Media.Media3D;
 using System.Collections.Generic;
 using ProjectorToolkit.Elements;
 using ProjectorToolkit.Controller;
-using ProjectorToolkit.External.Driver;
 using ProjectorToolkit.World;
 using ProjectorToolkit.Utilities;
 using System.IO;

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using GroupLab.iNetwork;
-using ProjectorToolkit.External.Driver;
 using ProjectorToolkit.Utilities;
 using System.Diagnostics;
 

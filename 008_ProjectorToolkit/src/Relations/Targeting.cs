@@ -75,8 +75,7 @@ namespace ProjectorToolkit.Relations {
         }
 
         protected override void Update(AbstractElement element) {
-            // Here the area comes before the element in the call, the reverse of the order Hotspot
-            // uses.
+            // The area comes before the element in the call, as in Hotspot.
             Overlap overlapping =
                 Overlap.Of(projector, area, this.element);
   
@@ -158,8 +157,7 @@ namespace ProjectorToolkit.Relations {
     }
 
     /// <summary>
-    /// Same state machine as Targeting, but the overlap is computed with the element before the
-    /// area.
+    /// Same state machine as Targeting, with the overlap computed the same way.
     /// </summary>
     public sealed class Hotspot : AbstractOverlappingRelation<HotspotEventArgs> {
         private AbstractDisplay projector;
@@ -221,7 +219,7 @@ namespace ProjectorToolkit.Relations {
 
         protected override void Update(AbstractElement element) {
             // A null result means no overlap and drives the start, move and end transitions below.
-            Overlap overlapping = Overlap.Of(projector, this.element, area);
+            Overlap overlapping = Overlap.Of(projector, area, this.element);
             RelationEventType? eventType = SetRelationType(overlapping != null);
 
             // The specific event is raised before Overlapped, which fires for each transition.

@@ -1,17 +1,17 @@
 using System.Collections.Concurrent;
 using ProjectorToolkit.Elements;
 using GroupLab.iNetwork;
-using ProjectorToolkit.External;
-using ProjectorToolkit.Communication;
 using ProjectorToolkit.Utilities;
 using System.Windows.Media.Media3D;
 using ProjectorToolkit.Tracking;
 using ProjectorToolkit.World;
-using ProjectorToolkit.External.Driver;
 using System.Windows;
 
 namespace ProjectorToolkit.Tracking
 {
+    // ProximityTracker needs the Proximity Toolkit (012_ProximityToolkit), which is not built:
+    // it compiles only where PROXIMITY_TOOLKIT is defined.
+#if PROXIMITY_TOOLKIT
     public class ProximityTracker : ITracker
     {
         private ProximityToolkit.Presence.ProximitySpace proximitySpace;
@@ -98,6 +98,7 @@ namespace ProjectorToolkit.Tracking
             }
         }
     }
+#endif
     public class NoTracker : ITracker
     {
         public void Bind(TrackerBinding binding) { }

@@ -13,6 +13,7 @@ using ProjectorToolkit.Elements;
 using ProjectorToolkit.Utilities;
 using ProjectorToolkit.World;
 using Point = System.Windows.Point;
+using LineSegment = System.Windows.Media.LineSegment;
 
 namespace ProjectorToolkit.UI
 {

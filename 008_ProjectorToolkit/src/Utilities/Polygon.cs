@@ -14,7 +14,7 @@ namespace ProjectorToolkit.Utilities
         /// Constructor for Projector Toolkit Polygon.
         /// </summary>
         /// <param name="points">The points of the to be constructed polygon.</param>
-        public Polygon(Point[] points)
+        public Polygon(params Point[] points)
         {
             // The array is kept by reference, not copied, so later changes to the caller's array
             // show through this polygon.

@@ -12,7 +12,7 @@ namespace ProjectorToolkit.Utilities {
 			return new Point3D(vector.X, vector.Y, vector.Z);
 		}
 
-		public static Vector3D SameRotation(Vector3D vector, Vector3D oldVector, Vector3D newVector) {
+		public static Vector3D SameRotation(this Vector3D vector, Vector3D oldVector, Vector3D newVector) {
 			oldVector.Normalize();
 			newVector.Normalize();
 			Vector3D rotAxis = Vector3D.CrossProduct(oldVector, newVector);
@@ -32,7 +32,7 @@ namespace ProjectorToolkit.Utilities {
 		/// <param name="axisDirection">The direction of the axis</param>
 		/// <param name="angle">The angle of the rotation</param>
 		/// <returns>The rotated Vector3D</returns>
-		public static Vector3D RotationAroundArbitraryAxis(Vector3D vector, Point3D axisPoint, Vector3D axisDirection, Angle angle) {
+		public static Vector3D RotationAroundArbitraryAxis(this Vector3D vector, Point3D axisPoint, Vector3D axisDirection, Angle angle) {
 			Point3D p = RotationAroundArbitraryAxis(new Point3D(vector.X, vector.Y, vector.Z), axisPoint, axisDirection, angle);
 			return p.ToVector3D();
 		}
@@ -48,7 +48,7 @@ namespace ProjectorToolkit.Utilities {
 		/// <param name="axisDirection">The direction of the axis</param>
 		/// <param name="angle">The angle of the rotation</param>
 		/// <returns>The rotated Point3D</returns>
-		public static Point3D RotationAroundArbitraryAxis(Point3D point, Point3D axisPoint, Vector3D axisDirection, Angle angle) {
+		public static Point3D RotationAroundArbitraryAxis(this Point3D point, Point3D axisPoint, Vector3D axisDirection, Angle angle) {
 			if (angle.IsNotZero) {
 				double a = angle.InRadians;
 
@@ -91,7 +91,7 @@ namespace ProjectorToolkit.Utilities {
 		/// <param name="point">The Point3D to rotate</param>
 		/// <param name="angle">The angle of the rotation</param>
 		/// <returns>The rotated Point3D</returns>
-		public static Point3D RotationAroundXAxis(Point3D point, Angle angle) {
+		public static Point3D RotationAroundXAxis(this Point3D point, Angle angle) {
 			if (angle.IsNotZero) {
 				double a = angle.InRadians;
 				return new Point3D(point.X,
@@ -107,7 +107,7 @@ namespace ProjectorToolkit.Utilities {
 		/// <param name="point">The Point3D to rotate</param>
 		/// <param name="angle">The angle of the rotation</param>
 		/// <returns>The rotated Point3D</returns>
-		public static Point3D RotationAroundYAxis(Point3D point, Angle angle) {
+		public static Point3D RotationAroundYAxis(this Point3D point, Angle angle) {
 			if (angle.IsNotZero) {
 				double a = angle.InRadians;
 				return new Point3D(point.Z * Math.Sin(a) + point.X * Math.Cos(a),
@@ -123,7 +123,7 @@ namespace ProjectorToolkit.Utilities {
 		/// <param name="point">The Point3D to rotate</param>
 		/// <param name="angle">The angle of the rotation</param>
 		/// <returns>The rotated Point3D</returns>
-		public static Point3D RotationAroundZAxis(Point3D point, Angle angle) {
+		public static Point3D RotationAroundZAxis(this Point3D point, Angle angle) {
 			if (angle.IsNotZero) {
 				double a = angle.InRadians;
 				return new Point3D(point.X * Math.Cos(a) - point.Y * Math.Sin(a),
