@@ -100,12 +100,13 @@ namespace Client
 			window.ViewportCanvas.World = world;
 			var client = new BufferClient(ip, port);
 			client.MessageReceived += world.WorldMessage;
-			client.Buffering = false;
 			// The main window is hidden rather than closed because its Closed handler kills the
 			// process.
 			Hide();
 			window.Show();
 			window.ViewportCanvas.Start(viewport);
+			// The held world snapshot is delivered once the viewport follows the world.
+			client.Buffering = false;
 		}
 
 		#region ##### FAILURE HANDLING #####

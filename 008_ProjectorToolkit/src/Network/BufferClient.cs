@@ -38,10 +38,13 @@ namespace ProjectorToolkit.Network {
 
         public bool Buffering {
             set {
-                buffer = value;
-                if (buffer) {
-                    ReceiveAllBufferedMessages();
-                    SendAllBufferedMessages();
+                // Messages that arrive meanwhile wait, so the held ones are delivered first.
+                lock (bufferInMessages) {
+                    buffer = value;
+                    if (!buffer) {
+                        ReceiveAllBufferedMessages();
+                        SendAllBufferedMessages();
+                    }
                 }
             }
             get {
@@ -86,26 +89,28 @@ namespace ProjectorToolkit.Network {
 
         protected virtual void OnMessageReceived(Object sender, Message msg) {
             Debug.Assert(msg != null);
-            if (buffer) bufferInMessages.Add(msg);
-            else messageReceived.Invoke(sender, msg);
+            lock (bufferInMessages) {
+                if (buffer) bufferInMessages.Add(msg);
+                else messageReceived.Invoke(sender, msg);
+            }
         }
 
         public void Send(Message msg) {
             Debug.Assert(msg != null);
             // if the connection is null or we are buffering,
             // keep this message in a queue for later.
-            if ((connection == null) || buffer) bufferInMessages.Add(msg);
+            if ((connection == null) || buffer) bufferOutMessages.Add(msg);
             else connection.SendMessage(msg);
         }
 
-        private void ReceiveAllBufferedMessages() {
-            while (bufferOutMessages.Count > 0) {
+        private void SendAllBufferedMessages() {
+            while (connection != null && bufferOutMessages.Count > 0) {
                 Send(bufferOutMessages[0]);
                 bufferOutMessages.RemoveAt(0);
             }
         }
 
-        private void SendAllBufferedMessages() {
+        private void ReceiveAllBufferedMessages() {
             while (bufferInMessages.Count > 0) {
                 messageReceived.Invoke(this, bufferInMessages[0]);
                 bufferInMessages.RemoveAt(0);

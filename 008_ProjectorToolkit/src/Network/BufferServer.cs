@@ -87,7 +87,7 @@ namespace ProjectorToolkit.Network
             Broadcast(msg, new List<Connection>() { excluded });
         }
 
-        public void Broadcast(Message msg, List<Connection> excluded)
+        public virtual void Broadcast(Message msg, List<Connection> excluded)
         {
             try
             {

@@ -72,7 +72,11 @@ namespace ProjectorToolkit.Network
             newConnection.Remove(args.Connection);
         }
 
-        public void Send(Message msg, List<Connection> excluded)
+        /// <summary>
+        /// Every broadcast of the world passes here, so focus messages are kept for clients that
+        /// connect later.
+        /// </summary>
+        public override void Broadcast(Message msg, List<Connection> excluded)
         {
             Debug.Assert(msg != null);
 
@@ -86,7 +90,7 @@ namespace ProjectorToolkit.Network
                 // Connections still receiving their snapshot are excluded.
                 mergedExclusions.AddRange(newConnection);
 
-                Broadcast(msg, mergedExclusions);
+                base.Broadcast(msg, mergedExclusions);
             }
 
             catch (Exception) { }
