@@ -59,8 +59,8 @@ namespace ProjectorToolkit.Elements
 		/// </summary>
 		public void Rotate(Vector3D axis, Angle angle)
 		{
-			SetOrientation(this.direction.RotationAroundArbitraryAxis(Position, axis, angle),
-			               this.up.RotationAroundArbitraryAxis(Position, axis, angle));
+			SetOrientation(this.direction.RotationAroundArbitraryAxis(new Point3D(0, 0, 0), axis, angle),
+			               this.up.RotationAroundArbitraryAxis(new Point3D(0, 0, 0), axis, angle));
 		}
 		
 		public virtual void SetPose(Point3D position, Vector3D direction, Vector3D up)

@@ -60,19 +60,18 @@ namespace ProjectorToolkit.Elements
     public Button Button2 { get { return button2; } }
 
     /// <summary>
-    /// This constructor creates no buttons, so the Button properties return null.
+    /// Without a remote the buttons are only pressed by setting their State.
     /// </summary>
     public WiiRemoteElement()
-    {
-    }
-
-    public WiiRemoteElement(Wiimote wiimote)
     {
       buttonA = new Button(this);
       buttonB = new Button(this);
       button1 = new Button(this);
       button2 = new Button(this);
+    }
 
+    public WiiRemoteElement(Wiimote wiimote) : this()
+    {
       wiimote.WiimoteChanged += WiimoteChanged;
       wiimote.Connect();
     }

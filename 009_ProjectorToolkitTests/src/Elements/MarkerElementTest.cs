@@ -72,5 +72,18 @@ namespace ProjectorToolkitTests.Elements
             CheckVector(new Vector3D(0, 0, 1), target.Direction, DELTA);
             CheckVector(new Vector3D(0, 1, 0), target.Up, DELTA);
         }
+
+        [TestMethod()]
+        public void ReorientateAwayFromOriginShouldTurnOnlyTheOrientation()
+        {
+            MarkerElement target = new MarkerElement();
+            target.SetPose(new Point3D(10, 0, 0), new Vector3D(0, 0, 1), new Vector3D(0, 1, 0));
+
+            // Direction and up turn about an axis through the origin, wherever the marker is.
+            target.Rotate(new Vector3D(0, 1, 0), Angle.FromDegrees(90));
+            CheckVector(new Vector3D(1, 0, 0), target.Direction, DELTA);
+            CheckVector(new Vector3D(0, 1, 0), target.Up, DELTA);
+            Assert.AreEqual<Point3D>(new Point3D(10, 0, 0), target.Position);
+        }
     }
 }
