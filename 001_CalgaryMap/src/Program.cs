@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Media.Media3D;
 using ProjectorToolkit;
 using ProjectorToolkit.Elements;
 using ProjectorToolkit.World;
@@ -27,10 +28,45 @@ namespace CalgaryMap {
         private List<String> highResTileNames;
 
         /// <summary>
-        /// The constructor is not shown here; Main only creates the instance.
+        /// Main only creates the instance; the constructor builds and serves the world.
         /// </summary>
         static void Main(string[] args) {
             new Program();
+        }
+
+        /// <summary>
+        /// Lays the map over the Smartboard: the low resolution map covers the whole grid, and
+        /// each grid cell has a high resolution tile in front of it, hidden on both displays until
+        /// the overlap handlers show the tiles on the second display.
+        /// </summary>
+        public Program() {
+            env = new XmlEnvironment();
+            highResTileNames = new List<String>();
+
+            AbstractDisplay smartboard = (AbstractDisplay)env.World.Get("Smartboard");
+            AbstractDisplay projector = (AbstractDisplay)env.World.Get("Projector");
+
+            // The grid is centred on the Smartboard; the tiles lie one unit nearer the room than
+            // the low resolution map.
+            Point3D center = smartboard.Position - smartboard.Direction;
+            env.World.Add(new ImageElement(center, COL_TILE_COUNT * TILE_SIZE_X, ROW_TILE_COUNT * TILE_SIZE_Y, "map\\low_res.jpg"));
+            for (int row = 0; row < ROW_TILE_COUNT; row++) {
+                for (int col = 0; col < COL_TILE_COUNT; col++) {
+                    Point3D position = center - smartboard.Direction
+                        + (col - (COL_TILE_COUNT - 1) / 2.0) * TILE_SIZE_X * smartboard.Right
+                        - (row - (ROW_TILE_COUNT - 1) / 2.0) * TILE_SIZE_Y * smartboard.Up;
+                    String name = "HighResTile_" + row + "_" + col;
+                    env.World.Add(name, new ImageElement(position, TILE_SIZE_X, TILE_SIZE_Y, "map\\tile_" + row + "_" + col + ".jpg"));
+                    highResTileNames.Add(name);
+                    smartboard.HideElement(name);
+                    projector.HideElement(name);
+                }
+            }
+
+            OverlappingDisplaysRelation relation = new OverlappingDisplaysRelation(smartboard, projector);
+            relation.OverlappingStarted += OverlappingCallback;
+            relation.OverlappingMoved += OverlappingCallback;
+            relation.OverlappingEnded += OverlappingEnd;
         }
 
         /// <summary>
