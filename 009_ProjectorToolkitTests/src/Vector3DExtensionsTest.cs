@@ -165,5 +165,17 @@ namespace ProjectorToolkitTests
                 this.axisPoint, this.axisDirection, this.ANGLE);
             Point3DAreEqual(new Point3D(2.8991, -9.2716, 1.9475), actual);
         }
+
+        /// <summary>
+        ///A test for SameRotation
+        ///</summary>
+        [TestMethod()]
+        public void SameRotationOntoItselfShouldNotChangeTheVector()
+        {
+            // Normalized, (0.1, 0.2, -1) has a dot product with itself just below 1.
+            Vector3D direction = new Vector3D(0.1, 0.2, -1);
+            Vector3D up = new Vector3D(0, 1, 0);
+            Assert.AreEqual(up, up.SameRotation(direction, direction));
+        }
     }
 }

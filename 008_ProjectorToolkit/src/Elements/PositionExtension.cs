@@ -8,12 +8,12 @@ namespace ProjectorToolkit.Elements
 	public static class PositionExtension
 	{
 		/// <summary>
-		/// double.Epsilon is the smallest positive double; multiplying by it gives a vector that
-		/// rounds away when added to any ordinary coordinate.
+		/// One unit along the given unit vector, so the element lies just in front of the plane it
+		/// is placed on, as the programs place their tiles and pictures.
 		/// </summary>
 		static Vector3D Offset(Vector3D vector)
 		{
-			return vector * double.Epsilon;
+			return vector;
 		}
 		
 		public static void PositionOn(this RelativeElement element, WallElement wall, Point point)

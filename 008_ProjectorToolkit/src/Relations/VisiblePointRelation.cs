@@ -76,8 +76,9 @@ namespace ProjectorToolkit.Relations
                 // display than the point.
                 if (hitElement != null)
                 {
-                    //Intersection point with the hit element
-                    Point3D? intersection = hitElement.Intersection(viewport);
+                    //Intersection point with the hit element, along the same pixel ray
+                    Point3D? intersection = hitElement.Intersection(viewport.PixelOrigin((int) pixel.X, (int) pixel.Y),
+                                                                    viewport.PixelDirection((int) pixel.X, (int) pixel.Y));
                     //if there is no wall in front of the element and hence the element didn't hide the point
                     if (intersection != null &&
                         pointToViewportDistance - intersection.Value.DistanceTo(viewport.Position) < double.Epsilon)
@@ -85,7 +86,7 @@ namespace ProjectorToolkit.Relations
                 }
 
                 // A null hiding element means the point is directly visible along that pixel ray.
-                var eventArgs = CreateEventArgs(pixel, hitElement);
+                var eventArgs = CreateEventArgs(eventType.Value, pixel, hitElement);
 
                 if (eventType == RelationEventType.Start)
                     VisibleStart.Invoke(this, eventArgs);
@@ -98,15 +99,17 @@ namespace ProjectorToolkit.Relations
             }
         }
 
-        private VisibilityRelationEventArgs CreateEventArgs(Point pixel, AbstractElement hidingElement)
+        private VisibilityRelationEventArgs CreateEventArgs(RelationEventType eventType, Point pixel, AbstractElement hidingElement)
         {
-            return new VisibilityRelationEventArgs
+            var args = new VisibilityRelationEventArgs
                        {
                            Pointer = viewport,
                            VisiblePoint = point,
                            Pixel = pixel,
                            HidingElement = hidingElement
                        };
+            SetDefaultEventArgs(args, eventType);
+            return args;
         }
     }
 }

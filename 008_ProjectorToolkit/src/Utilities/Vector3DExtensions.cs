@@ -16,6 +16,9 @@ namespace ProjectorToolkit.Utilities {
 			oldVector.Normalize();
 			newVector.Normalize();
 			Vector3D rotAxis = Vector3D.CrossProduct(oldVector, newVector);
+			// Nothing turned: there is no axis, and the rounded angle need not be zero.
+			if (rotAxis.LengthSquared == 0 && Vector3D.DotProduct(oldVector, newVector) > 0)
+				return vector;
 			Angle angle = Angle.Between(oldVector, newVector);
 
 			return RotationAroundArbitraryAxis(vector, new Point3D(0, 0, 0), rotAxis, angle);

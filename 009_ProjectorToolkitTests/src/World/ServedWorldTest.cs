@@ -7,6 +7,8 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using ProjectorToolkit.Controller;
 using ProjectorToolkit.Elements;
 using ProjectorToolkit.Network;
+using ProjectorToolkit.Relations;
+using ProjectorToolkit.Utilities;
 using ProjectorToolkit.World;
 namespace ProjectorToolkitTests.World
 {
@@ -74,6 +76,32 @@ namespace ProjectorToolkitTests.World
             // The grabbed point follows the pointer 100 to the right.
             Assert.AreEqual(start.X + 100, tile.Position.X, 0.001);
             Assert.AreEqual(start.Y, tile.Position.Y, 0.001);
+        }
+
+        [TestMethod()]
+        public void ElementPositionedOnTheSmartboardShouldLieInFrontOfIt()
+        {
+            // As 006 places its sign: the projector must point at the sign before the Smartboard.
+            ImageElement sign = new ImageElement(640, 480, @"images\1.jpeg");
+            OrthographicDisplay board = (OrthographicDisplay)smartboard;
+            sign.PositionOn(board, board.ResolutionX / 2, board.ResolutionY / 2);
+            Assert.IsTrue(projector.Position.DistanceTo(sign.Intersection(projector).Value)
+                < projector.Position.DistanceTo(smartboard.Intersection(projector).Value));
+        }
+
+        [TestMethod()]
+        public void PointInFrontOfTheMapShouldBeVisibleFromTheProjector()
+        {
+            // Off the centre ray, in front of the map and the wall: nothing hides it.
+            Point3D point = new Point3D(-250, 1050, -40);
+            VisiblePointRelation relation = new VisiblePointRelation(projector, point);
+            VisibilityRelationEventArgs args = null;
+            relation.Visible += (sender, e) => args = e;
+            relation.ChangePoint(point);
+            Assert.IsNull(args.HidingElement);
+
+            relation.ChangePoint(new Point3D(-2500, 1050, -40));
+            Assert.AreEqual(RelationEventType.End, args.Type);
         }
 
         [TestMethod()]
