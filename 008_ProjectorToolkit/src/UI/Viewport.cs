@@ -239,8 +239,9 @@ namespace ProjectorToolkit.UI
                 }
             }
 
-            // Remembers the applied set so the next call only diffs against it.
-            blackoutNames = shownNames;
+            // Remembers only the names whose element is held, so an element that arrives later,
+            // or comes back after it was removed, is blacked out when it arrives.
+            blackoutNames = shownNames.Where(World.Contains).ToList();
         }
 
         // Create a black rectangle with a clipping path
