@@ -69,16 +69,15 @@ namespace ProjectorToolkit.Relations
                 double pointToViewportDistance = point.DistanceTo(viewport.Position);
 
                 //Hit pixel in diplay (i.e. ray the pixel points at)
-                AbstractElement hitElement =
-                    ServerWorld.Instance.PointingTarget(viewport.PixelOrigin((int) pixel.X, (int) pixel.Y),
-                                                        viewport.PixelDirection((int) pixel.X, (int) pixel.Y));
+                Point3D pixelOrigin = viewport.PixelOrigin((int) pixel.X, (int) pixel.Y);
+                Vector3D pixelDirection = viewport.PixelDirection((int) pixel.X, (int) pixel.Y);
+                AbstractElement hitElement = ServerWorld.Instance.PointingTarget(pixelOrigin, pixelDirection);
                 // The element hit by the pixel ray is kept as hiding only when it is closer to the
                 // display than the point.
                 if (hitElement != null)
                 {
                     //Intersection point with the hit element, along the same pixel ray
-                    Point3D? intersection = hitElement.Intersection(viewport.PixelOrigin((int) pixel.X, (int) pixel.Y),
-                                                                    viewport.PixelDirection((int) pixel.X, (int) pixel.Y));
+                    Point3D? intersection = hitElement.Intersection(pixelOrigin, pixelDirection);
                     //if there is no wall in front of the element and hence the element didn't hide the point
                     if (intersection != null &&
                         pointToViewportDistance - intersection.Value.DistanceTo(viewport.Position) < double.Epsilon)
