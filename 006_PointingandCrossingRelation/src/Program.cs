@@ -50,16 +50,20 @@ namespace Pointing_and_CrossingRelation
 
         void Cutted(object sender, CrossingRelationEventArgs e)
         {
-            if (timer == null)
+            // The timer fires on a thread-pool thread, so both methods take the same lock.
+            lock (crossed)
             {
-                env.World.Add(crossed);
-                // Only the first crossing adds the notice and starts a one-shot timer, with a
-                // period of 0 so it never repeats; later crossings land in the else branch and
-                // push the 3000 ms deadline out again instead of adding the element twice.
-                timer = new Timer(RemoveCutting, crossed, 3000, 0);
+                if (timer == null)
+                {
+                    env.World.Add(crossed);
+                    // Only the first crossing adds the notice and starts a one-shot timer, with a
+                    // period of 0 so it never repeats; later crossings land in the else branch and
+                    // push the 3000 ms deadline out again instead of adding the element twice.
+                    timer = new Timer(RemoveCutting, crossed, 3000, 0);
+                }
+                else
+                    timer.Change(3000, 0);
             }
-            else
-                timer.Change(3000, 0);
         }
 
         /// <summary>
@@ -68,9 +72,12 @@ namespace Pointing_and_CrossingRelation
         /// </summary>
         void RemoveCutting(object state)
         {
-            timer.Dispose();
-            env.World.Remove((AbstractElement)state);
-            timer = null;
+            lock (crossed)
+            {
+                timer.Dispose();
+                env.World.Remove((AbstractElement)state);
+                timer = null;
+            }
         }
 
 
