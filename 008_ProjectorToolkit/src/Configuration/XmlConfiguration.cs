@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Media.Media3D;
 using System.Xml;
 using ProjectorToolkit.Elements;
@@ -177,24 +178,24 @@ namespace ProjectorToolkit.Configuration
 		}
 		
 		/// <summary>
-		/// Coordinates use double.Parse with the current culture, so a comma-decimal locale reads
-		/// "1.5" differently than an invariant one.
+		/// Coordinates are read with the invariant culture, so "1.5" means one and a half under
+		/// any locale.
 		/// </summary>
 		private Point3D LoadPoint(XmlNode node)
 		{
 			return new Point3D(
-				double.Parse(node.Attributes["x"].Value),
-				double.Parse(node.Attributes["y"].Value),
-				double.Parse(node.Attributes["z"].Value)
+				double.Parse(node.Attributes["x"].Value, CultureInfo.InvariantCulture),
+				double.Parse(node.Attributes["y"].Value, CultureInfo.InvariantCulture),
+				double.Parse(node.Attributes["z"].Value, CultureInfo.InvariantCulture)
 			);
 		}
 		
 		private Vector3D LoadVector(XmlNode node)
 		{
 			return new Vector3D(
-				double.Parse(node.Attributes["x"].Value),
-				double.Parse(node.Attributes["y"].Value),
-				double.Parse(node.Attributes["z"].Value)
+				double.Parse(node.Attributes["x"].Value, CultureInfo.InvariantCulture),
+				double.Parse(node.Attributes["y"].Value, CultureInfo.InvariantCulture),
+				double.Parse(node.Attributes["z"].Value, CultureInfo.InvariantCulture)
 			);
 		}
 		

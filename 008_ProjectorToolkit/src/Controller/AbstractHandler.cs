@@ -6,7 +6,7 @@ using ProjectorToolkit.World;
 namespace ProjectorToolkit.Controller {
 	public abstract class AbstractHandler {
 		private Button button;
-		private static Dictionary<AbstractElement, AbstractElement> activeHandlers = new Dictionary<AbstractElement, AbstractElement>();
+		private Dictionary<AbstractElement, AbstractElement> activeHandlers = new Dictionary<AbstractElement, AbstractElement>();
 
 		protected abstract bool CanHandleElement(AbstractElement element);
 

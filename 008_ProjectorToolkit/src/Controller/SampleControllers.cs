@@ -25,12 +25,11 @@ namespace ProjectorToolkit.Controller
         #region Methods
         public void SetElement(AbstractElement element)
         {
-            // Only subscribes; there is no matching unsubscribe, so the cursor keeps following the
-            // element.
+            // CursorDB.Unregister unsubscribes the cursor again.
             element.Updated += new UpdateEventHandler(PointerUpdate);
         }
 
-        private void PointerUpdate(AbstractElement element)
+        internal void PointerUpdate(AbstractElement element)
         {
             AbstractElement target = ServerWorld.Instance.PointingTarget((IPositionable)element);
             if (target != null) // OK; we found a target
@@ -120,10 +119,11 @@ namespace ProjectorToolkit.Controller
 
         public void Register(AbstractElement pointer)
         {
+            // Registering again first removes the earlier cursor from the world and the pointer.
+            if (registration.ContainsKey(pointer))
+                Unregister(pointer);
             CursorElement cursor = new CursorElement();
             cursor.SetElement(pointer);
-            // Registering again replaces the map entry, but the earlier cursor stays in the world
-            // and stays subscribed.
             registration[pointer] = cursor;
             ServerWorld.Instance.Add(cursor);
         }
@@ -131,6 +131,7 @@ namespace ProjectorToolkit.Controller
         public void Unregister(AbstractElement pointer)
         {
             // Throws KeyNotFoundException for a pointer that was never registered.
+            pointer.Updated -= registration[pointer].PointerUpdate;
             ServerWorld.Instance.Remove(registration[pointer]);
             registration.Remove(pointer);
         }

@@ -97,12 +97,12 @@ namespace ProjectorToolkit.Elements
         #endregion
 
         /// <summary>
-        /// Sent over the network as a plain AbstractElement, so the receiving side needs no
+        /// Sent over the network as a plain MarkerElement, so the receiving side needs no
         /// MouseElement type.
         /// </summary>
         protected override Type NetworkType
         {
-            get { return typeof(AbstractElement); }
+            get { return typeof(MarkerElement); }
         }
     }
 

@@ -114,9 +114,9 @@ namespace ProjectorToolkit.Elements
       int pixelX = (int)Math.Round(Vector3D.DotProduct(vec, Right) / stepSize + halfResolutionX);
       int pixelY = (int)Math.Round(Vector3D.DotProduct(vec, Up) / stepSize + halfResolutionY);
 
-      // Flips the row so row 0 is the top. E.g. Position itself on a 1024x768 display maps to
-      // (512, 383).
-      return new System.Windows.Point(pixelX, ResolutionY - 1 - pixelY);
+      // Flips the row around halfResolutionY so row 0 is the top, as in PixelOrigin. E.g.
+      // Position itself on a 1024x768 display maps to (512, 384).
+      return new System.Windows.Point(pixelX, 2 * halfResolutionY - pixelY);
     }
 
     /// <summary>

@@ -100,15 +100,17 @@ namespace ProjectorToolkit.Elements
     /// <returns>A 2d screen coordinate of the pixel where the given point could be projected through</returns>
     public override Point ConvertToPixel(Point3D point)
     {
-      // get the point's direction from this projector
+      // get the point's direction from this projector, scaled to one unit along Direction so its
+      // offsets are tangents, the inverse of PixelDirection
       Vector3D direction = point - Position;
-      direction.Normalize();
+      direction /= Vector3D.DotProduct(direction, Direction);
       direction = direction - Direction;
 
       int pixelX = (int)Math.Round(Vector3D.DotProduct(direction, Right) / pixelStep + halfResolutionX);
       int pixelY = (int)Math.Round(Vector3D.DotProduct(direction, Up) / pixelStep + halfResolutionY);
 
-      return new Point(pixelX, ResolutionY - 1 - pixelY);
+      // Rows grow downward from halfResolutionY, as in PixelDirection.
+      return new Point(pixelX, 2 * halfResolutionY - pixelY);
     }
 
     public override void UpdateElement(Message msg)

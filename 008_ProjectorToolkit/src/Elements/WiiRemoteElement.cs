@@ -37,10 +37,11 @@ namespace ProjectorToolkit.Elements
           foreach (Wiimote aRemote in wmc)
           {
             index++;
+            // The element connects the remote, so the report type and LEDs are written after it.
+            elements.Add(new WiiRemoteElement(aRemote));
             aRemote.SetReportType(InputReport.Buttons, true);
             // The k-th remote lights LED k. A fifth or later remote gets no LED.
             aRemote.SetLEDs(index == 1, index == 2, index == 3, index == 4);
-            elements.Add(new WiiRemoteElement(aRemote));
             System.Console.WriteLine("WiiRemote " + index + " found!");
           }
         }

@@ -38,8 +38,11 @@ namespace ProjectorToolkit.Filter {
 
         public override void Filter(Point3D position, Vector3D direction, Vector3D up) {
             long now = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-            if (first)
+            if (first) {
+                // The first sample has no time step to filter with, so it is passed on as it is.
                 first = false;
+                UpdateFilter(position, direction, up);
+            }
             else {
                 double dt = now - lastMs;
                 Point3D p = new Point3D(

@@ -42,34 +42,38 @@ namespace ProjectorToolkit.Network
 
         /// <summary>
         /// While the snapshot is being sent the new connection is excluded from broadcasts, so it
-        /// does not get updates ahead of its snapshot.
+        /// does not get updates ahead of its snapshot. Broadcasts wait for the snapshot under the
+        /// same lock, so the client gets them after it and none is lost.
         /// </summary>
         protected override void OnConnect(Server server, ConnectionEventArgs args)
         {
-            // Ignore future broadcast messages
-            newConnection.Add(args.Connection);
-
-            // Update base class
-            base.OnConnect(server, args);
-
-            // Send all current elements
-            foreach (AbstractElement element in ServerWorld.Instance.Elements)
+            lock (focusMessages)
             {
-                var msg = ServerWorld.Instance.UpdateMessageForElement(element);
+                // Ignore future broadcast messages
+                newConnection.Add(args.Connection);
 
-                // Send the message back
-                args.Connection.SendMessage(msg);
+                // Update base class
+                base.OnConnect(server, args);
+
+                // Send all current elements
+                foreach (AbstractElement element in ServerWorld.Instance.Elements)
+                {
+                    var msg = ServerWorld.Instance.UpdateMessageForElement(element);
+
+                    // Send the message back
+                    args.Connection.SendMessage(msg);
+                }
+
+                // Send all focus messages
+                foreach (var msg in focusMessages)
+                {
+                    // Send the message back
+                    args.Connection.SendMessage(msg);
+                }
+
+               // Stop ignore future broadcast messages
+                newConnection.Remove(args.Connection);
             }
-
-            // Send all focus messages
-            foreach (var msg in focusMessages)
-            {
-                // Send the message back
-                args.Connection.SendMessage(msg);
-            }
-
-           // Stop ignore future broadcast messages
-            newConnection.Remove(args.Connection);
         }
 
         /// <summary>
@@ -80,20 +84,23 @@ namespace ProjectorToolkit.Network
         {
             Debug.Assert(msg != null);
 
-            // Keep track of sent focus messages
-            if (msg.Name.Equals("WorldFocus"))
-                focusMessages.Add(msg);
-
-            try
+            lock (focusMessages)
             {
-                var mergedExclusions = new List<Connection>(excluded);
-                // Connections still receiving their snapshot are excluded.
-                mergedExclusions.AddRange(newConnection);
+                // Keep track of sent focus messages
+                if (msg.Name.Equals("WorldFocus"))
+                    focusMessages.Add(msg);
 
-                base.Broadcast(msg, mergedExclusions);
+                try
+                {
+                    var mergedExclusions = new List<Connection>(excluded);
+                    // Connections still receiving their snapshot are excluded.
+                    mergedExclusions.AddRange(newConnection);
+
+                    base.Broadcast(msg, mergedExclusions);
+                }
+
+                catch (Exception) { }
             }
-
-            catch (Exception) { }
         }
     }
 }

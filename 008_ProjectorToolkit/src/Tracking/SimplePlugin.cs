@@ -35,10 +35,10 @@ namespace ProjectorToolkit.Tracking
             // below has data to use.
             fp.WaitForEmbodiment(0);
             fp.DataUpdated += new ProximityToolkit.Presence.PresenceHandler(fta.ProximityUpdate);
-            // Pushes the current state once right away. It runs before BindTo, so updatable is
-            // still null here and that first call does nothing.
-            fta.ProximityUpdate(fp);
+            // Pushes the current state once right away, after BindTo, so the element gets its pose
+            // before the next tracker update.
             fta.BindTo(binding.Element);
+            fta.ProximityUpdate(fp);
         }
 
         private class ProximityAdapter

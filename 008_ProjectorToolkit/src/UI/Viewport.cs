@@ -39,7 +39,7 @@ namespace ProjectorToolkit.UI
                 // it, so late subscribers never miss the lookup.
                 DisplayFound += value;
                 if (display != null)
-                    DisplayFound(display);
+                    value(display);
             }
             remove { DisplayFound -= value; }
         }
@@ -102,16 +102,19 @@ namespace ProjectorToolkit.UI
 
         /// <summary>
         /// Throws if no world was set. Calling this again clears the display and waits for the next
-        /// world update to find it, but adds the update handler once more each time.
+        /// world update to find it; the update handlers are added once.
         /// </summary>
         public void Start(string viewportName)
         {
             if (world == null)
                 throw new Exception("Set a world before starting the client!");
 
+            if (display != null)
+                display.Updated -= UpdateViewport;
             display = null;
             this.viewportName = viewportName;
 
+            World.Updated -= WorldUpdate;
             World.Updated += WorldUpdate;
         }
 
@@ -204,9 +207,10 @@ namespace ProjectorToolkit.UI
                     if (element is AbstractDisplay)
                     {
                         element.Updated -= UpdateClipping;
-                        // Assumes a rectangle was cached when the name was applied; if the overlap
-                        // was null then, no rectangle exists and the lookup throws.
-                        xaml_clipping_grid.Children.Remove(cachedRectangles[(AbstractDisplay)element]);
+                        // No rectangle is cached for a display that never overlapped this one.
+                        Rectangle rectangle;
+                        if (cachedRectangles.TryGetValue((AbstractDisplay)element, out rectangle))
+                            xaml_clipping_grid.Children.Remove(rectangle);
                     }
 
                     // 2D virtual elements are blacked out by flag rather than by a rectangle.
@@ -229,9 +233,11 @@ namespace ProjectorToolkit.UI
                     {
                         element.Updated += UpdateClipping;
                         // Builds the rectangle before it is added below; if the two displays do
-                        // not overlap, no rectangle is cached and the following lookup throws.
+                        // not overlap yet, UpdateClipping adds it once they do.
                         UpdateClipping(element);
-                        xaml_clipping_grid.Children.Add(cachedRectangles[(AbstractDisplay)element]);
+                        Rectangle rectangle;
+                        if (cachedRectangles.TryGetValue((AbstractDisplay)element, out rectangle))
+                            xaml_clipping_grid.Children.Add(rectangle);
                     }
 
                     if (element is AbstractVirtualElement2D)
@@ -287,6 +293,9 @@ namespace ProjectorToolkit.UI
                             geometry.Figures.Add(new PathFigure());
 
                             rectangle.Clip = geometry;
+                            // Its blackout was applied before the displays overlapped.
+                            if (blackoutNames.Contains(name))
+                                xaml_clipping_grid.Children.Add(rectangle);
                         }
 
                         // Update clipping path of rectangle

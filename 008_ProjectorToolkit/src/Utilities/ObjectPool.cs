@@ -71,6 +71,9 @@ namespace ProjectorToolkit.Utilities
             {
                 if (!stack.IsEmpty())
                 {
+                    if (this.IsEmpty())
+                        this.First = stack.First;
+
                     // Update old last node
                     stack.First.Previous = this.Last;
 

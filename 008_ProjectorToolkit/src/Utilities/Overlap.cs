@@ -110,7 +110,9 @@ namespace ProjectorToolkit.Utilities
                 polygon1.Points[i] = plane2.RelativeCoordinateFor((Point3D) intersection);
             }
 
-            return CreateResult(plane2, polygon1, element2.Corners);
+            // Facing against element2 mirrors the projected corners, so their winding is turned
+            // back to match element2's corners, as for displays.
+            return CreateResult(plane2, NormalizePolygon(polygon1, plane1.Normal, plane2.Normal), element2.Corners);
         }
 
         private static Polygon IntersectionWithPlane(Plane plane, AbstractDisplay display, Polygon area)

@@ -301,10 +301,12 @@ namespace ProjectorToolkit.Utilities
             double cross = ZComponent(this[0], this[1], this[2]);
 
             // Indices past Length wrap through the indexer, so each turn, including those across
-            // the closing edge, is compared against the first.
+            // the closing edge, is compared against the first turn that is not straight.
             for (int i = 1; i <= Length + 2; i++)
             {
                 double update = ZComponent(this[i], this[i + 1], this[i + 2]);
+                if (cross == 0)
+                    cross = update;
 
                 if (!SameSign(cross, update))
                     return false;

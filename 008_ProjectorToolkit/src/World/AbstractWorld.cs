@@ -252,14 +252,13 @@ namespace ProjectorToolkit.World
         /// <param name="element">The element.</param>
         protected void RegisterElement(string name, AbstractElement element)
         {
-            // The check and the add are separate steps, so two threads registering one name could
-            // both pass the check.
-            if (!elements.ContainsKey(name))
+            // Only the thread whose add succeeds registers the element, so one name is never
+            // taken twice.
+            if (elements.TryAdd(name, element))
             {
-                // The refresh handler is hooked before the element is added, so the element's
-                // updates reach ElementMeshRefresh.
+                // The refresh handler is hooked right after the add, so the element's updates
+                // reach ElementMeshRefresh.
                 element.Updated += ElementMeshRefresh;
-                elements.TryAdd(name, element);
                 nameLookup.TryAdd(element, name);
             }
             else throw new ArgumentException("The element is already registered!");
@@ -277,10 +276,9 @@ namespace ProjectorToolkit.World
             {
                 // The handler is removed so an unregistered element no longer refreshes its mesh
                 // through this world.
-                elements[name].Updated -= ElementMeshRefresh;
-                // The out parameter writes back into name; since the lookup holds the same name,
-                // the next line still removes the right key.
-                nameLookup.TryRemove(elements[name], out name);
+                dummy.Updated -= ElementMeshRefresh;
+                // The lookup entry goes only if it holds this name, not another name of the element.
+                ((ICollection<KeyValuePair<AbstractElement, String>>)nameLookup).Remove(new KeyValuePair<AbstractElement, String>(dummy, name));
                 elements.TryRemove(name, out dummy);
             }
             else throw new ArgumentException("The element does not exist!");

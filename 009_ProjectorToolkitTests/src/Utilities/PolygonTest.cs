@@ -81,6 +81,9 @@ namespace ProjectorToolkitTests.Utilities
             // convex.
             Assert.IsTrue(this.rectangle.IsConvex());
             Assert.IsFalse(this.irregular.IsConvex());
+            // The first three points lie on one line; the dent at (1, 1) must still be found.
+            Assert.IsFalse(new Polygon(new Point(0, 0), new Point(1, 0), new Point(2, 0),
+                                       new Point(2, 2), new Point(1, 1), new Point(0, 2)).IsConvex());
         }
         #endregion
 

@@ -2,6 +2,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using ProjectorToolkit.Elements;
 using System.Windows.Media.Media3D;
 using ProjectorToolkit.Utilities;
+using System.Windows;
 namespace ProjectorToolkitTests.World
 {
     /// <summary>
@@ -31,6 +32,14 @@ namespace ProjectorToolkitTests.World
         [TestMethod()]
         public void IntersectionShouldBeConvertableToPixels()
         {
+            // Where a pixel's ray meets the plane z = 0, the point converts back to that pixel: at
+            // the centre, in the corners and off both axes.
+            Plane plane = new Plane(new Point3D(0, 0, 0), new Vector3D(0, 0, 1));
+            foreach (var pixel in new[] { new Point(512, 384), new Point(0, 0), new Point(1023, 767), new Point(100, 700) })
+            {
+                Point3D? hit = plane.Intersection(projector.PixelOrigin(pixel), projector.PixelDirection(pixel));
+                Assert.AreEqual(pixel, projector.ConvertToPixel(hit.Value));
+            }
         }
 
         #endregion

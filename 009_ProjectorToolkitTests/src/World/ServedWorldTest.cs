@@ -61,15 +61,19 @@ namespace ProjectorToolkitTests.World
         [TestMethod()]
         public void WiiRemoteButtonShouldMoveThePointedElement()
         {
-            // As 005 and 011 set it up: a move handler on button A, and a cursor.
+            // As 005 and 011 set it up: a move handler on button A, another handler on button B,
+            // and a cursor.
             WiiRemoteElement wii = new WiiRemoteElement();
             new MoveHandler(wii.ButtonA);
+            new OnLeashHandler(wii.ButtonB);
             CursorDB.Instance.Register(wii);
             AbstractElement tile = world.Get("HighResTile_3_4");
             Point3D start = tile.Position;
 
             wii.SetPose(new Point3D(start.X - 100, start.Y - 100, 500), towardsWall, up);
             wii.ButtonA.State = ButtonState.Pressed;
+            // Button B reports Released while A is held; A's drag goes on.
+            wii.ButtonB.State = ButtonState.Released;
             wii.SetPose(new Point3D(start.X, start.Y - 100, 500), towardsWall, up);
             wii.ButtonA.State = ButtonState.Released;
 

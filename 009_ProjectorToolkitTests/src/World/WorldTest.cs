@@ -45,6 +45,18 @@ namespace ProjectorToolkitTests.World
             Assert.AreEqual(element.Corners[3], e.Corners[3]);
         }
 
+        /// <summary>
+        /// A mouse pointer is sent as a plain element, which the receiver can build.
+        /// </summary>
+        [STATestMethod()]
+        public void MouseElementShouldBeRecreated()
+        {
+            var mouse = new MouseElement(new UserControl(), new PerspectiveDisplay(1024, 768, ProjectorToolkit.Utilities.Angle.FromDegrees(45)));
+            mouse.SetPosition(1, 2, -3);
+            var e = AbstractElement.CreateElement(mouse.ToMessage("a"), modelGroup);
+            Assert.AreEqual(mouse.Position, e.Position);
+        }
+
         private Model3DGroup modelGroup = new Model3DGroup();
     }
 }
