@@ -126,8 +126,8 @@ namespace ProximityToolkit
 			}
 			// Only the weights actually used are summed. For example, filter {2,1,1} with a
 			// history of 1 gives sum 2, so the result is the newest value itself. With an empty
-			// history the sum is 0.
-			smoothvalue = result / sum;
+			// history the sum is 0 and the value is a zero angle.
+			smoothvalue = sum == 0 ? new Angle() : result / sum;
 		}
 		/// <summary>
 		/// Sets the filter used for smoothing.

@@ -72,9 +72,9 @@ namespace ProximityToolkit
             atanb = angleab >= Angle.Angle90Degrees - DirectionRelationEventArgs.ParallelThreshold && angleab <= Angle.Angle90Degrees + DirectionRelationEventArgs.ParallelThreshold;
             btana = angleba >= Angle.Angle90Degrees - DirectionRelationEventArgs.ParallelThreshold && angleba <= Angle.Angle90Degrees + DirectionRelationEventArgs.ParallelThreshold;
             // Unlike the direction relation, here parallel means moving the same way only.
-            // Purpendicular is set for opposite headings, near 180 degrees, not for 90 degrees.
+            // Purpendicular is set for headings near 90 degrees, as in the direction relation.
             parallel = angle <= DirectionRelationEventArgs.ParallelThreshold;
-            purpen = angle >= Angle.Angle180Degrees - DirectionRelationEventArgs.ParallelThreshold;
+            purpen = angle >= Angle.Angle90Degrees - DirectionRelationEventArgs.ParallelThreshold && angle <= Angle.Angle90Degrees + DirectionRelationEventArgs.ParallelThreshold;
 
             //motion
             velocab = p1.Velocity.DotProduct(p1to2);
@@ -195,7 +195,7 @@ namespace ProximityToolkit
         /// Gets the angle between PresenceA and B's velocities.
         /// </summary>
         [Description("Return the absolute angle between Presence A and B.")]
-        public Angle Angle { get { if (!amoving || !bmoving)return new Angle(); else return angle; } }
+        public Angle Angle { get { if (!amoving || !bmoving)return Angle.Undefined; else return angle; } }
         /// <summary>
         /// Gets whether PresenceA and B are moving Parallel.
         /// </summary>
@@ -278,12 +278,12 @@ namespace ProximityToolkit
             vectors = new Vector3[] { p1};
             r.SetColor(System.Drawing.Color.Cyan);
             r.SetLineWidth(3);
-            // A moving presence is drawn as a larger point. B is drawn at that same size, so B's
-            // size reflects A's motion.
+            // A moving presence is drawn as a larger point.
             r.SetPointSize(this.IsAMoving?10:5);
             r.DrawPoints(vectors);
 
             vectors = new Vector3[] { p2};
+            r.SetPointSize(this.IsBMoving?10:5);
             r.DrawPoints(vectors);
             
             if(IsAMoving){

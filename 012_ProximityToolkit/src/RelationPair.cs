@@ -272,9 +272,9 @@ namespace ProximityToolkit {
 		/// A hash code for the current <see cref="T:System.Object"/>.
 		/// </returns>
 		public override int GetHashCode() {
-			// The hash is per instance while equality is by presences, so two equal pairs can hash
-			// differently. Hash-based collections will treat them as distinct.
-			return base.GetHashCode();
+			// Built from both presences in either order, as Equals compares them, so equal pairs
+			// hash alike.
+			return (PresenceA == null ? 0 : PresenceA.GetHashCode()) ^ (PresenceB == null ? 0 : PresenceB.GetHashCode());
 		}
 
 		/// <summary>

@@ -138,8 +138,9 @@ namespace ProximityToolkit
 				sum += smoothingfilter[i];
 				result += historyprop.history[historyprop.Count - 1 - i] * smoothingfilter[i];
 			}
-			// If the history is empty, sum stays 0 and the result is a division by zero.
-			smoothvalue = result / sum;
+			// If the history is empty, sum stays 0 and the value is the zero vector, as without
+			// smoothing.
+			smoothvalue = sum == 0 ? new Vector3() : result / sum;
 		}
 		/// <summary>
 		/// Sets the filter used for smoothing.
@@ -153,27 +154,32 @@ namespace ProximityToolkit
 			}
 			if (sum == 0)
 				throw new ArgumentException("Invalid smoothing filter!  The sum of weight values cannot add to 0.");
-			smoothingfilter = filtervector;
-			// Depth is raised to the filter length so every weight can eventually have a sample; a
-			// shorter filter leaves Depth as it is.
-			if (filtervector.Length > historyprop.Depth)
-				historyprop.Depth = filtervector.Length;
+			lock (historyprop)
+			{
+				smoothingfilter = filtervector;
+				// Depth is raised to the filter length so every weight can eventually have a
+				// sample; a shorter filter leaves Depth as it is.
+				if (filtervector.Length > historyprop.Depth)
+					historyprop.Depth = filtervector.Length;
+			}
 		}
 		/// <summary>
 		/// Gets the difference between the two most recent values.
 		/// </summary>
 		public Vector3 Derivative()
 		{
-			// Unlike the other members, this is read without the lock.
-			switch (historyprop.Count)
+			lock (historyprop)
 			{
-				case 0:
-					return new Vector3();
-				case 1:
-					return historyprop[historyprop.Count - 1];
-				default:
-					return historyprop[historyprop.Count - 1] - historyprop[historyprop.Count - 2];
+				switch (historyprop.Count)
+				{
+					case 0:
+						return new Vector3();
+					case 1:
+						return historyprop[historyprop.Count - 1];
+					default:
+						return historyprop[historyprop.Count - 1] - historyprop[historyprop.Count - 2];
 
+				}
 			}
 		}
 		public void Apply(Matrix trans)
@@ -181,8 +187,10 @@ namespace ProximityToolkit
 			lock(historyprop)
 			{
 				// The whole stored history is transformed, so later smoothing and derivatives work
-				// in the new frame. The cached smoothed value is not recomputed.
+				// in the new frame, and the smoothed value is recomputed in it.
 				historyprop.history = trans.Apply(historyprop.history);
+				if (smooth)
+					CalculateSmoothValue();
 			}
 		}
 		public void Apply(Matrix trans, bool rotation, bool translation)
@@ -190,6 +198,8 @@ namespace ProximityToolkit
 			lock (historyprop)
 			{			
 				historyprop.history = trans.Apply(historyprop.history,rotation,translation);
+				if (smooth)
+					CalculateSmoothValue();
 			}
 		}
 		#endregion

@@ -170,10 +170,10 @@ namespace ProximityToolkit
         public Vector3[] Vertices {
             get { return vertices.ToArray(); }
             set { if (!IsDefining) {  throw new Exception("Cannot modify value outside of definition mode."); }
-                // AddVertex skips duplicates, so the new list can be shorter than the value given,
-                // and existing edges and polygons are not reindexed.
-                lock (DataLock) { vertices.Clear();
-                    foreach (Vector3 vertex in value) { AddVertex(vertex); } } }
+                // The list is kept as given, so indices in Polygons set afterwards match it; the
+                // old polygons and edges index the old list and are dropped.
+                lock (DataLock) { vertices.Clear(); polygons.Clear(); edges.Clear();
+                    vertices.AddRange(value); UpdateCentroid(); } }
         }
         /// <summary>
         /// The total number of vertices in this model.
@@ -251,11 +251,13 @@ namespace ProximityToolkit
         [Description("Clears all polygon, edge, and vertex data.")]
         public void Clear()
         {
-            // Not under DataLock, and the centroid and the in-progress triangle are left as they
-            // were.
-            polygons.Clear();
-            edges.Clear();
-            vertices.Clear();
+            // The in-progress triangle is left as it was.
+            lock (DataLock) {
+                polygons.Clear();
+                edges.Clear();
+                vertices.Clear();
+                UpdateCentroid();
+            }
         }
         /// <summary>
         /// Gets the vertex at a particular index.
@@ -384,13 +386,13 @@ namespace ProximityToolkit
                     // Corners reuse existing vertices when equal; new positions are added so each
                     // has exactly one index.
                     p.Corners[i] = vertices.IndexOf(corners[i]);
-                    // Appends directly rather than via AddVertex, so the centroid is not refreshed
-                    // here.
+                    // Appends directly rather than via AddVertex; the centroid is refreshed below.
                     if (p.Corners[i] < 0) { vertices.Add(corners[i]); p.Corners[i] = vertices.IndexOf(corners[i]); }
                 }
                 // Shared edges between adjacent triangles are stored once, based on Edge.Equals.
                 foreach (Edge edge in p.GetEdges()) { if (!edges.Contains(edge)) { edges.Add(edge); } }
                 polygons.Add(p);
+                UpdateCentroid();
             }
         }
         /// <summary>
@@ -452,9 +454,11 @@ namespace ProximityToolkit
                     if (vertex.Distance(v) <= snapdist) { vertex = v; issnapped = true; break; }
                 }
             }
-            // Not under DataLock and the centroid is not refreshed; a snapped value may equal
-            // another vertex, so the list can hold duplicates.
-            vertices[index] = vertex;
+            // A snapped value may equal another vertex, so the list can hold duplicates.
+            lock (DataLock) {
+                vertices[index] = vertex;
+                UpdateCentroid();
+            }
         }
 
         /// <summary>

@@ -302,9 +302,8 @@ namespace ProximityToolkit.Collision
         [System.ComponentModel.Description("Clones the collision object.")]
         public override ICollidible Clone(Matrix trans)
         {
-            // Only the translation of trans is used as the new centre; its rotation and scale are
-            // ignored.
-            return new Sphere(TransformParent, Matrix.GetTranslation(trans), Radius);
+            // The centre is mapped through trans, as Point does; the radius is kept.
+            return new Sphere(TransformParent, trans.Apply(Centroid), Radius);
         }
 
         protected Matrix basis = Matrix.Identity(4);

@@ -86,7 +86,7 @@ namespace ProximityToolkit.Presence
 		#endregion
 
 		#region Methods
-		protected virtual void OnRender(IRenderMediator r)
+		public override void OnRender(IRenderMediator r)
 		{
 			base.OnRender(r);
 		}

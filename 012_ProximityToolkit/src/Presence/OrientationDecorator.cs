@@ -137,7 +137,7 @@ namespace ProximityToolkit.Presence
         /// Callback that renders a visualization of this decorator's attributes.
         /// </summary>
         [Description("Callback that renders a visualization of this decorator's attributes.")]
-        protected override void OnRender(IRenderMediator r) {
+        public override void OnRender(IRenderMediator r) {
             if (Selected) {
                 r.SetLineWidth(2f);
                 r.SetPointSize(25f);

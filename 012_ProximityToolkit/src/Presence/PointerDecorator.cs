@@ -117,7 +117,7 @@ namespace ProximityToolkit.Presence
 			return false;
 		}
 		#region Methods
-		protected override void OnRender(IRenderMediator r)
+		public override void OnRender(IRenderMediator r)
 		{
 		}
 		#endregion

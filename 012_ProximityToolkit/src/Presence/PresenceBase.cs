@@ -260,7 +260,8 @@ namespace ProximityToolkit.Presence {
 				// not restart them.
 				foreach (IPresenceNode ipn in this.Nodes) if (!ipn.IsUpdating) ipn.BeginUpdate();
 			}
-			this.dictman.ResetUpdateCount();
+			// A presence that is not in a shared dictionary has no update count to reset.
+			if (this.dictman != null) this.dictman.ResetUpdateCount();
 		}
 
 		[Description("Callback to handle custom Presence actions when enterring update mode.")]
@@ -436,7 +437,12 @@ namespace ProximityToolkit.Presence {
 			if (this.Renderred != null) this.Renderred(r);
 			r.PopMatrix();
 			r.MultMatrix(LocalTransform);
-			foreach (IPresenceNode ipn in this.Nodes) ipn.Render(r);
+			// Children are copied under the lock, so a network update may add or remove nodes meanwhile.
+			List<IPresenceNode> children = null;
+			lock (this.nodelock) {
+				children = new List<IPresenceNode>(this.Nodes);
+			}
+			foreach (IPresenceNode ipn in children) ipn.Render(r);
 			r.PopMatrix();
 			if (this.PostRender != null) this.PostRender(r);
 		}

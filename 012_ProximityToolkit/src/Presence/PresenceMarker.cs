@@ -54,6 +54,7 @@ namespace ProximityToolkit.Presence
             set {
                 if (!IsUpdating) { throw new Exception("Cannot modify value outside of update mode."); }
                 locationhist.Value = value;
+                point.Set(locationhist.Value);
                 // Velocity must be derived after the location is stored, and acceleration after
                 // velocity, or each would use a stale sample.
                 velocityhist.Value = locationhist.Derivative();

@@ -137,9 +137,8 @@ namespace ProximityToolkit.Presence
 						{
 							for (int i = 0; i < a1.Count; i++)
 							{
-								// A null element in the current array throws here, since Equals is
-								// called on it.
-								if (!a1[i].Equals(a2[i]))
+								// The static Equals also compares null elements.
+								if (!object.Equals(a1[i], a2[i]))
 									return true;
 							}
 						}
@@ -622,7 +621,7 @@ namespace ProximityToolkit.Presence
 					return GetInputPath(pp.Parent) + "." + ipn.Name;
 				}
 			}
-			else if (ipn.Parent != null)
+			else if (ipn != null && ipn.Parent != null)
 			{
 				return GetInputPath(ipn.Parent) + "." + ipn.Name;
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using System.ComponentModel;
 using System.Drawing;
@@ -250,9 +251,9 @@ namespace ProximityToolkit.Presence
                 foreach (Vector3 v in wireframe.Vertices)
                 {
                     // One vertex per line, as "X Y Z" separated by single spaces; numbers use the
-                    // current culture's formatting, and double.Parse in FromXML reads them back
-                    // with the same culture.
-                    xe.InnerText = xe.InnerText + v.X + " " + v.Y + " " + v.Z + "\n";
+                    // invariant culture, and double.Parse in FromXML reads them back with it, so
+                    // a file loads the same under any locale.
+                    xe.InnerText = xe.InnerText + v.X.ToString(CultureInfo.InvariantCulture) + " " + v.Y.ToString(CultureInfo.InvariantCulture) + " " + v.Z.ToString(CultureInfo.InvariantCulture) + "\n";
                 }
 
                 //<polygons>
@@ -303,9 +304,9 @@ namespace ProximityToolkit.Presence
                     {
                         string[] array = t.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                         Vector3 v = new Vector3();
-                        v.X = double.Parse(array[0]);
-                        v.Y = double.Parse(array[1]);
-                        v.Z = double.Parse(array[2]);
+                        v.X = double.Parse(array[0], CultureInfo.InvariantCulture);
+                        v.Y = double.Parse(array[1], CultureInfo.InvariantCulture);
+                        v.Z = double.Parse(array[2], CultureInfo.InvariantCulture);
                         wireframe.AddVertex(v);
                     }
                 }
