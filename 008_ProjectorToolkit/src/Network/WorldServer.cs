@@ -71,7 +71,7 @@ namespace ProjectorToolkit.Network
                     args.Connection.SendMessage(msg);
                 }
 
-               // Stop ignore future broadcast messages
+                // Stop ignore future broadcast messages
                 newConnection.Remove(args.Connection);
             }
         }

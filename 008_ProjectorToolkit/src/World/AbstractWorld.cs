@@ -277,7 +277,8 @@ namespace ProjectorToolkit.World
                 // The handler is removed so an unregistered element no longer refreshes its mesh
                 // through this world.
                 dummy.Updated -= ElementMeshRefresh;
-                // The lookup entry goes only if it holds this name, not another name of the element.
+                // The lookup entry goes only if it holds this name, not another name of the
+                // element.
                 ((ICollection<KeyValuePair<AbstractElement, String>>)nameLookup).Remove(new KeyValuePair<AbstractElement, String>(dummy, name));
                 elements.TryRemove(name, out dummy);
             }

@@ -437,7 +437,8 @@ namespace ProximityToolkit.Presence {
 			if (this.Renderred != null) this.Renderred(r);
 			r.PopMatrix();
 			r.MultMatrix(LocalTransform);
-			// Children are copied under the lock, so a network update may add or remove nodes meanwhile.
+			// Children are copied under the lock, so a network update may add or remove nodes
+			// meanwhile.
 			List<IPresenceNode> children = null;
 			lock (this.nodelock) {
 				children = new List<IPresenceNode>(this.Nodes);
