@@ -17,7 +17,7 @@ namespace ProjectorToolkit
     /// </summary>
     public class XmlEnvironment : IEnvironment
     {
-        SolidColorElement sce;
+        SolidColorElement overlapElement;
 
         #region IEnvironment implementation
         public ITracker Tracker { get { return tracker; } }
@@ -33,7 +33,7 @@ namespace ProjectorToolkit
         #endregion
 
         /// <summary>
-        /// Construtor for a XmlEnvironment
+        /// Constructor for a XmlEnvironment
         /// </summary>
         public XmlEnvironment()
         {
@@ -61,9 +61,9 @@ namespace ProjectorToolkit
                 tracker.Bind(binding);
 
             // Change the how the projector behaves!
-            sce = new SolidColorElement(new Point3D(20, 1438, -59), 0, 0, Colors.LightSalmon);
+            overlapElement = new SolidColorElement(new Point3D(20, 1438, -59), 0, 0, Colors.LightSalmon);
             // Added after the configuration so it sits above the configured elements.
-            world.Add(sce);
+            world.Add(overlapElement);
 
             (conf.NamedElements["Projector"]).Updated += OnProjectorUpdate;
         }
@@ -75,7 +75,7 @@ namespace ProjectorToolkit
             var overlap = Overlap.Of((AbstractDisplay)element, (IPositionable2D)world.Get("Smartboard"));
             // Only the first overlap polygon is copied into the colored element's corners.
             if (overlap != null)
-                sce.Corners = overlap.Overlaps[0];
+                overlapElement.Corners = overlap.Overlaps[0];
         }
     }
 }

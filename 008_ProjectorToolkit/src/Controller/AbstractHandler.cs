@@ -6,7 +6,7 @@ using ProjectorToolkit.World;
 namespace ProjectorToolkit.Controller {
 	public abstract class AbstractHandler {
 		private Button button;
-		private Dictionary<AbstractElement, AbstractElement> activeHandlers = new Dictionary<AbstractElement, AbstractElement>();
+		private Dictionary<AbstractElement, AbstractElement> activeTargets = new Dictionary<AbstractElement, AbstractElement>();
 
 		protected abstract bool CanHandleElement(AbstractElement element);
 
@@ -32,13 +32,13 @@ namespace ProjectorToolkit.Controller {
 					}
 				}
 			}
-			else if (activeHandlers.ContainsKey(sender))
+			else if (activeTargets.ContainsKey(sender))
 				HandleButtonPressedOff(sender);
 		}
 
 		private void HandleButtonPressedOn(AbstractElement sender, AbstractElement target) {
-			if (CanHandleElement(target) && !activeHandlers.ContainsKey(sender)) {
-				activeHandlers.Add(sender, target);
+			if (CanHandleElement(target) && !activeTargets.ContainsKey(sender)) {
+				activeTargets.Add(sender, target);
 				sender.Updated += new AbstractElement.UpdateEventHandler(ButtonMoved);
 				HandlePressed(sender, target); // dispatch button pressed on
 				ServerWorld.Instance.Focus(target);
@@ -48,14 +48,14 @@ namespace ProjectorToolkit.Controller {
 
 		private void HandleButtonPressedOff(AbstractElement sender) {
 			sender.Updated -= ButtonMoved;
-			HandleReleased(sender, activeHandlers[sender]);
+			HandleReleased(sender, activeTargets[sender]);
 			CursorDB.Instance.SetDefaultCursor(sender);
-			activeHandlers.Remove(sender);
+			activeTargets.Remove(sender);
 		}
 
 		private void ButtonMoved(AbstractElement element) {
-			if (activeHandlers.ContainsKey(element))
-				HandleMove(element, activeHandlers[element]);
+			if (activeTargets.ContainsKey(element))
+				HandleMove(element, activeTargets[element]);
 		}
 
 	}

@@ -99,18 +99,18 @@ namespace ProjectorToolkit.Elements {
             }
             geometry.Normals = directions;
 
-            Int32Collection triangelIndices = new Int32Collection();
+            Int32Collection triangleIndices = new Int32Collection();
 
             int index = 1;
             for (; index + 1 < geometry.Positions.Count; ++index) {
-                triangelIndices.Add(0);
-                triangelIndices.Add(index + 1);
-                triangelIndices.Add(index);
+                triangleIndices.Add(0);
+                triangleIndices.Add(index + 1);
+                triangleIndices.Add(index);
             }
-            triangelIndices.Add(geometry.Positions.Count - 2);
-            triangelIndices.Add(geometry.Positions.Count - 1);
-            triangelIndices.Add(0);
-            geometry.TriangleIndices = triangelIndices;
+            triangleIndices.Add(geometry.Positions.Count - 2);
+            triangleIndices.Add(geometry.Positions.Count - 1);
+            triangleIndices.Add(0);
+            geometry.TriangleIndices = triangleIndices;
 
             if (blackout) {
                 mesh.Material = new DiffuseMaterial { Brush = new SolidColorBrush(System.Windows.Media.Colors.Black) };

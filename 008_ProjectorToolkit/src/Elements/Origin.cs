@@ -8,7 +8,7 @@ namespace ProjectorToolkit.Elements
     sealed class Origin : AbstractElement
     {
         /// <summary>
-        /// The default construtor for the origin.
+        /// The default constructor for the origin.
         /// </summary>
         private Origin()
         {

@@ -50,7 +50,7 @@ namespace ProjectorToolkit.Elements
       halfResolutionY = (int)Math.Ceiling(ResolutionY / 2.0);
       // E.g. a 90 degree angle over 1024 columns: tan(45°) = 1, so pixelStep is 1/512 and column 0
       // lies 45 degrees left of Direction.
-      pixelStep = Math.Tan(horizontalAngle.InRadians / 2.0) / Math.Ceiling(ResolutionX / 2.0);
+      pixelStep = Math.Tan(horizontalAngle.InRadians / 2.0) / halfResolutionX;
     }
 
     // Return a camera with the same rotation as this

@@ -21,7 +21,7 @@ namespace ProjectorToolkit.Network
 
         // List of connections that are currently getting all data
         // Will not recieve any new broadcast messages
-        protected List<Connection> newConnection = new List<Connection>();
+        protected List<Connection> newConnections = new List<Connection>();
 
         #region Constructor
         /// <summary>
@@ -50,7 +50,7 @@ namespace ProjectorToolkit.Network
             lock (focusMessages)
             {
                 // Ignore future broadcast messages
-                newConnection.Add(args.Connection);
+                newConnections.Add(args.Connection);
 
                 // Update base class
                 base.OnConnect(server, args);
@@ -72,7 +72,7 @@ namespace ProjectorToolkit.Network
                 }
 
                 // Stop ignore future broadcast messages
-                newConnection.Remove(args.Connection);
+                newConnections.Remove(args.Connection);
             }
         }
 
@@ -87,14 +87,14 @@ namespace ProjectorToolkit.Network
             lock (focusMessages)
             {
                 // Keep track of sent focus messages
-                if (msg.Name.Equals("WorldFocus"))
+                if (msg.Name.Equals(WorldMessageNames.Focus))
                     focusMessages.Add(msg);
 
                 try
                 {
                     var mergedExclusions = new List<Connection>(excluded);
                     // Connections still receiving their snapshot are excluded.
-                    mergedExclusions.AddRange(newConnection);
+                    mergedExclusions.AddRange(newConnections);
 
                     base.Broadcast(msg, mergedExclusions);
                 }

@@ -49,7 +49,7 @@ namespace ProjectorToolkit.Relations
             //Do nothing - see Update(object,PointingRelationEventArgs)
         }
 
-        protected void Update(object sender, PointingRelationEventArgs e)
+        private void Update(object sender, PointingRelationEventArgs e)
         {
             // A crossing counts as active while the pointer is entering or moving on the element.
             SetRelationType(e.Type == RelationEventType.Start || e.Type == RelationEventType.Move);

@@ -6,7 +6,7 @@ namespace ProjectorToolkit.Relations
 	/// <summary>
 	/// Fires on every update of either element while they overlap, plus once when the overlap ends.
 	/// </summary>
-	public sealed class OverlappingElementsRelation : AbstractOverlappingRelation<OverlappingDisplayRelationEventArgs>
+	public sealed class OverlappingElementsRelation : AbstractOverlappingRelation<OverlappingElementsRelationEventArgs>
 	{
 		public delegate void OverlappingElementsEventHandler(object sender, OverlappingElementsRelationEventArgs e);
 		public event OverlappingElementsEventHandler Overlapped = delegate {};
@@ -30,9 +30,7 @@ namespace ProjectorToolkit.Relations
 		
 		protected override void Update(AbstractElement ignored)
 		{
-			// Both elements are cast to IPositionable2D, so an element that does not implement it
-			// throws InvalidCastException.
-			Overlap overlapping = Overlap.Of((IPositionable2D) element1, (IPositionable2D) element2);
+			Overlap overlapping = Overlap.Of(element1, element2);
 			RelationEventType? eventType = SetRelationType(overlapping != null);
 			
 			if (eventType.HasValue) {

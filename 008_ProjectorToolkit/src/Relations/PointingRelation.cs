@@ -36,14 +36,14 @@ namespace ProjectorToolkit.Relations
     protected override void Update(AbstractElement element)
     {
       AbstractElement currentPointing = ServerWorld.Instance.PointingTarget(pointer);
-      RelationEventType? preRelationEventType = SetRelationType(target == currentPointing);
+      RelationEventType? eventType = SetRelationType(target == currentPointing);
 
       // A null result from SetRelationType raises no event at all.
-      if (preRelationEventType != null)
+      if (eventType != null)
       {
-        PointingRelationEventArgs args = CreateEventArgs(preRelationEventType.Value);
+        PointingRelationEventArgs args = CreateEventArgs(eventType.Value);
 
-        switch (preRelationEventType)
+        switch (eventType)
         {
           case RelationEventType.Start:
             PointingStarted(this, args);
@@ -67,8 +67,8 @@ namespace ProjectorToolkit.Relations
       args.Pointer = pointer;
       args.Target = target;
 
-      Plane simplePoint = new Plane(pointer.Position, pointer.Direction);
-      args.PointerRotation = Angle.Between(pointer.Up, simplePoint.Up);
+      Plane pointerPlane = new Plane(pointer.Position, pointer.Direction);
+      args.PointerRotation = Angle.Between(pointer.Up, pointerPlane.Up);
       
       Point3D? intersection = target.Intersection(pointer);
       // When the pointer's ray misses the target, Intersection, IntersectionFromCenter and

@@ -15,7 +15,7 @@ namespace ProjectorToolkit.Relations {
     /// Raises targeting events when the element overlaps the given area of the projector, checked
     /// after every update of either side.
     /// </summary>
-    public sealed class Targeting:AbstractOverlappingRelation<HotspotEventArgs> {
+    public sealed class Targeting:AbstractOverlappingRelation<TargetingEventArgs> {
         private AbstractDisplay projector;
         private AbstractVirtualElement2D element;
         private Polygon area;
@@ -48,7 +48,7 @@ namespace ProjectorToolkit.Relations {
         private TargetingEventHandler overlappingEnded = (_, __) => { };
 
         /// <summary>
-        /// Construct new Targeting, which fires TargeringEvent
+        /// Construct new Targeting, which fires TargetingEvent
         /// when given AbstractVirtualElement2D element is overlapping with projected area of the projector
         /// </summary>
         /// <param name="element">The element element</param>
@@ -57,7 +57,7 @@ namespace ProjectorToolkit.Relations {
             : this(element, projector.PixelArea, projector) { }
 
         /// <summary>
-        /// Construct new Targeting, which fires TargeringEvent
+        /// Construct new Targeting, which fires TargetingEvent
         /// when given AbstractVirtualElement2D element is overlapping with supplied area of the projector
         /// </summary>
         /// <param name="element">The element element</param>

@@ -200,9 +200,8 @@ namespace ProjectorToolkit.UI
             // Restore virualization
             foreach (var name in discard)
             {
-                string targetName = name;
                 AbstractElement element;
-                if (World.TryGetElement(targetName, out element))
+                if (World.TryGetElement(name, out element))
                 {
                     if (element is AbstractDisplay)
                     {
@@ -225,9 +224,8 @@ namespace ProjectorToolkit.UI
             // Apply virtualization
             foreach (var name in newlyShown)
             {
-                string targetName = name;
                 AbstractElement element;
-                if (World.TryGetElement(targetName, out element))
+                if (World.TryGetElement(name, out element))
                 {
                     if (element is AbstractDisplay)
                     {

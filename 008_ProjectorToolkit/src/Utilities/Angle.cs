@@ -68,9 +68,9 @@ namespace ProjectorToolkit.Utilities
             return degree*Math.PI/180;
         }
 
-        private static double RadianToDegree(double degree)
+        private static double RadianToDegree(double radian)
         {
-            return degree*180/Math.PI;
+            return radian*180/Math.PI;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace ProjectorToolkit.Utilities
     internal bool IntersectWith(LineSegment segment, ref Point intersection)
     {
 
-      double denominator, numerator, px, py, ua, ub;
+      double denominator, numerator, ua, ub;
 
       numerator = ((Start.Y - segment.Start.Y)
       * (segment.End.X - segment.Start.X))

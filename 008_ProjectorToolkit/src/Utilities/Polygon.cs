@@ -78,22 +78,22 @@ namespace ProjectorToolkit.Utilities
             get
             {
                 // Seeded from the first point, so an empty point array throws here.
-                double furestLeft = Points[0].X, furestUp = Points[0].Y, furestRight = Points[0].X, furestDown = Points[0].Y;
+                double furthestLeft = Points[0].X, furthestUp = Points[0].Y, furthestRight = Points[0].X, furthestDown = Points[0].Y;
 
                 for (int i = 0; i < Points.Length; i++)
                 {
                     double x = Points[i].X;
 
-                    furestLeft = Math.Min(furestLeft, x);
-                    furestRight = Math.Max(furestRight, x);
+                    furthestLeft = Math.Min(furthestLeft, x);
+                    furthestRight = Math.Max(furthestRight, x);
 
                     double y = Points[i].Y;
 
-                    furestUp = Math.Min(furestUp, y);
-                    furestDown = Math.Max(furestDown, y);
+                    furthestUp = Math.Min(furthestUp, y);
+                    furthestDown = Math.Max(furthestDown, y);
                 }
 
-                return new Rect(furestLeft, furestUp, furestRight - furestLeft, furestDown - furestUp);
+                return new Rect(furthestLeft, furthestUp, furthestRight - furthestLeft, furthestDown - furthestUp);
             }
         }
 
@@ -352,8 +352,7 @@ namespace ProjectorToolkit.Utilities
             while (-index >= Points.Length)
                 index += Points.Length;
 
-            // Throws a DivideByZero-free loop only when Length is above zero; a zero length never
-            // leaves the first loop for index 0 or above.
+            // With Length 0, an index of 0 or above never leaves the first loop.
             return index < 0 ? Points.Length + index : index;
         }
 
@@ -757,10 +756,10 @@ namespace ProjectorToolkit.Utilities
                             intersectionPoint.Id = id;
                             intersectionPointEdge.Id = id;
 
-                            bool flag = IsInbound(subjectPolygon[i].Point, nextPt.Point, clipPolygon[j].Point, edgeNextPt.Point);
+                            bool inbound = IsInbound(subjectPolygon[i].Point, nextPt.Point, clipPolygon[j].Point, edgeNextPt.Point);
 
-                            intersectionPoint.IsInbound = flag;
-                            intersectionPointEdge.IsInbound = flag;
+                            intersectionPoint.IsInbound = inbound;
+                            intersectionPointEdge.IsInbound = inbound;
 
                             id++;
 

@@ -1,5 +1,7 @@
 using System;
-using System.Collections;using System.Collections.Concurrent;using System.Collections.Generic;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Media3D;
 using ProjectorToolkit.Elements;
@@ -270,17 +272,17 @@ namespace ProjectorToolkit.World
         /// <param name="name">The name of the element to be unregistered.</param>
         protected void UnregisterElement(string name)
         {
-            AbstractElement dummy;
+            AbstractElement element;
 
-            if (elements.TryGetValue(name, out dummy))
+            if (elements.TryGetValue(name, out element))
             {
                 // The handler is removed so an unregistered element no longer refreshes its mesh
                 // through this world.
-                dummy.Updated -= ElementMeshRefresh;
+                element.Updated -= ElementMeshRefresh;
                 // The lookup entry goes only if it holds this name, not another name of the
                 // element.
-                ((ICollection<KeyValuePair<AbstractElement, String>>)nameLookup).Remove(new KeyValuePair<AbstractElement, String>(dummy, name));
-                elements.TryRemove(name, out dummy);
+                ((ICollection<KeyValuePair<AbstractElement, String>>)nameLookup).Remove(new KeyValuePair<AbstractElement, String>(element, name));
+                elements.TryRemove(name, out element);
             }
             else throw new ArgumentException("The element does not exist!");
         }

@@ -38,7 +38,7 @@ namespace ProjectorToolkit.World
         {
             switch (msg.Name)
             {
-                case "World":
+                case WorldMessageNames.Update:
                     string id = msg.GetStringField("id");
 
                     // A known id updates the existing element in place; an unknown id creates and
@@ -61,7 +61,7 @@ namespace ProjectorToolkit.World
                         });
                     }
                     break;
-                case "WorldRemove":
+                case WorldMessageNames.Remove:
                     id = msg.GetStringField("id");
                     AbstractElement e;
 
@@ -71,7 +71,7 @@ namespace ProjectorToolkit.World
                         Updated(this, new UpdateEventEventArgs(this, e, ElementState.Gone));
                     }
                     break;
-                case "WorldFocus":
+                case WorldMessageNames.Focus:
                     id = msg.GetStringField("id");
 
                     if (TryGetElement(id, out e))

@@ -29,7 +29,7 @@ namespace ProjectorToolkit.World
 		/// <summary>
 		/// This is just a singleton design.
 		/// </summary>
-		protected static new ServerWorld instance = null;
+		protected static ServerWorld instance = null;
 
 		/// <summary>
 		/// The server for the network interface.
@@ -43,7 +43,7 @@ namespace ProjectorToolkit.World
 		/// World instance getter. If no object exist, an exception will be
 		/// thrown. Overridden to have a new type.
 		/// </summary>
-		public new static ServerWorld Instance 
+		public static ServerWorld Instance 
 		{
 			get 
 			{
@@ -186,9 +186,8 @@ namespace ProjectorToolkit.World
 		/// <param name="element">Element to transform.</param>
         public Message UpdateMessageForElement(AbstractElement element)
         {
-            // The message is built with the command "World", matching WorldMessageNames.Update,
-            // and then tagged with the element's name so clients can match it.
-            Message msg = element.ToMessage("World");
+            // The message is tagged with the element's name so clients can match it.
+            Message msg = element.ToMessage(WorldMessageNames.Update);
             msg.AddField("id", GetNameOf(element));
             return msg;
         }
