@@ -73,13 +73,13 @@ namespace CalgaryMap {
         /// Blacks out one of two overlapping displays depending on the number of overlapping pixels
         /// and shows or hides the high resolution map tiles on the second display.
         /// </summary>
-        private void OverlappingCallback(object sender, ProjectorToolkit.Relations.OverlappingDisplayRelationEventArgs e) {
+        private void OverlappingCallback(object sender, OverlappingDisplayRelationEventArgs e) {
             // hide the high res map if the first display overlaps at least as much as the second
             if (e.DisplayArgs1.NumberOfOverlappingPixels >= e.DisplayArgs2.NumberOfOverlappingPixels) {
                 // remove blackout from first display and black out the second one
-                e.Display1.RemoveBlackout(((AbstractWorld)env.World).GetNameOf(e.Display2));
+                e.Display1.RemoveBlackout(env.World.GetNameOf(e.Display2));
                 // Level 1 is the same value the else branch uses for ratios of 0.8 and below.
-                e.Display2.AddBlackout(((AbstractWorld)env.World).GetNameOf(e.Display1),1);
+                e.Display2.AddBlackout(env.World.GetNameOf(e.Display1),1);
                 foreach (String tileName in highResTileNames) {
                     e.Display2.HideElement(tileName);
                 }
@@ -89,19 +89,19 @@ namespace CalgaryMap {
                 double blackout = 1;
                 // Ratio of the smaller overlap to the larger one. It is at most 1, and reaches 1
                 // only when both displays report the same count.
-                double diff = Math.Min(e.DisplayArgs1.NumberOfOverlappingPixels,e.DisplayArgs2.NumberOfOverlappingPixels)/Math.Max(e.DisplayArgs1.NumberOfOverlappingPixels,e.DisplayArgs2.NumberOfOverlappingPixels);
-                if (diff > 0.8) {
+                double ratio = Math.Min(e.DisplayArgs1.NumberOfOverlappingPixels,e.DisplayArgs2.NumberOfOverlappingPixels)/Math.Max(e.DisplayArgs1.NumberOfOverlappingPixels,e.DisplayArgs2.NumberOfOverlappingPixels);
+                if (ratio > 0.8) {
                     // Blackout fades from full to none as the overlaps approach equality. For
                     // example, a ratio of 0.9 gives 0.5, a ratio of 1 gives 0, and a ratio of 0.8
                     // or below keeps 1.
-                    blackout = (1-diff)*5;
+                    blackout = (1-ratio)*5;
                 }
 
                 // remove blackout from other display and show high res map
-                e.Display2.RemoveBlackout(((AbstractWorld)env.World).GetNameOf(e.Display1));
+                e.Display2.RemoveBlackout(env.World.GetNameOf(e.Display1));
                 // Each blackout is keyed by the other display's name, so the matching
                 // RemoveBlackout calls must use the same name to lift it.
-                e.Display1.AddBlackout(((AbstractWorld)env.World).GetNameOf(e.Display2), blackout);
+                e.Display1.AddBlackout(env.World.GetNameOf(e.Display2), blackout);
                 foreach (String tileName in highResTileNames) {
                     e.Display2.ShowElement(tileName);
                 }
@@ -111,11 +111,11 @@ namespace CalgaryMap {
         /// <summary>
         /// Removes the blackout from both displays and hides the high res map
         /// </summary>
-        private void OverlappingEnd(object sender, ProjectorToolkit.Relations.OverlappingDisplayRelationEventArgs e) {
+        private void OverlappingEnd(object sender, OverlappingDisplayRelationEventArgs e) {
             // Both directions are cleared because either display may hold the blackout, depending
             // on which branch ran last.
-            e.Display1.RemoveBlackout(((AbstractWorld)env.World).GetNameOf(e.Display2));
-            e.Display2.RemoveBlackout(((AbstractWorld)env.World).GetNameOf(e.Display1));
+            e.Display1.RemoveBlackout(env.World.GetNameOf(e.Display2));
+            e.Display2.RemoveBlackout(env.World.GetNameOf(e.Display1));
             foreach (String tileName in highResTileNames) {
                 e.Display2.HideElement(tileName);
             }
