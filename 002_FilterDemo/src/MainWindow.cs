@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media.Media3D;
 using ProjectorToolkit;
 using ProjectorToolkit.Elements;
 using ProjectorToolkit.World;
@@ -27,13 +28,13 @@ namespace FilterDemo
 
             // All four pictures share Z and size and differ only in X and Y, so they lie on one
             // plane.
-            env.World.Add(new ImageElement(new System.Windows.Media.Media3D.Point3D(-200, +1400, Z), WIDTH, HEIGHT, @"images\1.jpeg"));
-            env.World.Add(new ImageElement(new System.Windows.Media.Media3D.Point3D(+100, +1400, Z), WIDTH, HEIGHT, @"images\2.jpeg"));
-            env.World.Add(new ImageElement(new System.Windows.Media.Media3D.Point3D(+0, +1600, Z), WIDTH, HEIGHT, @"images\3.jpeg"));
-            env.World.Add(new ImageElement(new System.Windows.Media.Media3D.Point3D(-100, +1200, Z), WIDTH, HEIGHT, @"images\4.jpeg"));
+            env.World.Add(new ImageElement(new Point3D(-200, +1400, Z), WIDTH, HEIGHT, @"images\1.jpeg"));
+            env.World.Add(new ImageElement(new Point3D(+100, +1400, Z), WIDTH, HEIGHT, @"images\2.jpeg"));
+            env.World.Add(new ImageElement(new Point3D(+0, +1600, Z), WIDTH, HEIGHT, @"images\3.jpeg"));
+            env.World.Add(new ImageElement(new Point3D(-100, +1200, Z), WIDTH, HEIGHT, @"images\4.jpeg"));
 
             // The world must contain an element named "Projector"; the filter buttons act on it.
-            controller = ((AbstractWorld)env.World).Get("Projector");
+            controller = env.World.Get("Projector");
 
             // The element is registered so it drives the cursor.
             env.CursorDB.Register(controller);
