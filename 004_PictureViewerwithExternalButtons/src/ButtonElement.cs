@@ -16,7 +16,7 @@ namespace Picture_Viewer_with_External_Buttons
         /// a public event that allows for the modification of what should happen upon clicking
         /// within this scope and otherwise
         /// </summary>
-        public event ClickHandler OnClick = delegate(ButtonElement param0)
+        public event ClickHandler OnClick = delegate(ButtonElement element)
         {
         };
 

@@ -58,7 +58,7 @@ namespace Picture_Viewer_with_External_Buttons
 
             // Never stored; the handler is only kept alive by whatever the base constructor
             // registers it with.
-            ClickHandler ch = new ClickHandler(wii.ButtonA);
+            new ClickHandler(wii.ButtonA);
 
             env.Tracker.BindToTrackedObject(wii, "MarkerA");
             env.CursorDB.Register(wii);
