@@ -38,9 +38,9 @@ namespace Pictures_on_Extended_Canvas {
             var wii = new WiiRemoteElement();
             // Each handler gets its own button, so moving (A), direct manipulation (1) and leash
             // dragging (2) stay separate modes.
-            var moveHandler = new MoveHandler(wii.ButtonA);
-            var directManipulationHandler = new DirectManipulationHandler(wii.Button1);
-            var onLeashHandler = new OnLeashHandler(wii.Button2);
+            new MoveHandler(wii.ButtonA);
+            new DirectManipulationHandler(wii.Button1);
+            new OnLeashHandler(wii.Button2);
             // Poses of the tracked object "MarkerA" drive the remote element, which is what makes
             // it a cursor.
             env.Tracker.BindToTrackedObject(wii, "MarkerA");
