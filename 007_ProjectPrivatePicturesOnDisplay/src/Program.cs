@@ -42,8 +42,8 @@ namespace Project_Private_Pictures_On_Display
             AbstractDisplay smartboard = (AbstractDisplay)env.World.Get("Smartboard");
             AbstractDisplay projector = (AbstractDisplay)env.World.Get("Projector");
 
-            ImageElement ima = new ImageElement(new Point3D(0.0, 1400.0, Z - 1.0), 1920.0, 1200.0, "images\\map.jpeg");
-            env.World.Add("Background", ima);
+            ImageElement background = new ImageElement(new Point3D(0.0, 1400.0, Z - 1.0), 1920.0, 1200.0, "images\\map.jpeg");
+            env.World.Add("Background", background);
             // The projector blacks out the map, so it shows only the revealed pictures and not the
             // map twice.
             projector.AddBlackout("Background", 1.0);
