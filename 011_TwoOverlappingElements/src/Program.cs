@@ -60,8 +60,8 @@ namespace Two_Overlapping_Elements
 		
 		private void OnOverlappingStarted(object sender, OverlappingElementsRelationEventArgs e)
 		{
-			((ImageElement)(object)e.Element1).Picture = "images\\3.jpeg";
-			((ImageElement)(object)e.Element2).Picture = "images\\4.jpeg";
+			((ImageElement)e.Element1).Picture = "images\\3.jpeg";
+			((ImageElement)e.Element2).Picture = "images\\4.jpeg";
 		}
 		
 		/// <summary>
@@ -70,8 +70,8 @@ namespace Two_Overlapping_Elements
 		/// </summary>
 		private void OnOverlappingEnded(object sender, OverlappingElementsRelationEventArgs e)
 		{
-			((ImageElement)(object)e.Element1).Picture = "images\\1.jpeg";
-			((ImageElement)(object)e.Element2).Picture = "images\\2.jpeg";
+			((ImageElement)e.Element1).Picture = "images\\1.jpeg";
+			((ImageElement)e.Element2).Picture = "images\\2.jpeg";
 		}
 	}
 }
