@@ -67,7 +67,7 @@ namespace Client
 			StartClientFromGui();
 		}
 
-		private void tb_name_KeyDown(object sender, KeyEventArgs e)
+		private void cb_name_KeyDown(object sender, KeyEventArgs e)
 		{
 			if(e.Key == Key.Return)
 				StartClientFromGui();
