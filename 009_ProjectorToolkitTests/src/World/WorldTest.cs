@@ -29,10 +29,9 @@ namespace ProjectorToolkitTests.World
             // The element is turned into a message and rebuilt from it, the same path used when it
             // is sent to another machine.
             var message = element.ToMessage("a");
-            var e1 = AbstractElement.CreateElement(message, modelGroup);
             // The cast throws if the rebuilt object is not an ImageElement, which fails the test
             // before any assert runs.
-            var e = (ImageElement)e1;
+            var e = (ImageElement)AbstractElement.CreateElement(message, modelGroup);
             Assert.AreEqual(element.GetType(), e.GetType());
             Assert.AreEqual(element.Position, e.Position);
             Assert.AreEqual(element.Picture, e.Picture);
