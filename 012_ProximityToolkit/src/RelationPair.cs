@@ -246,7 +246,7 @@ namespace ProximityToolkit {
 			if (updatedHandler != null) updatedHandler(exargs);
 		}
 
-		#region Object Overrrides
+		#region Object Overrides
 
 		/// <summary>
 		/// Determines whether the specified <see cref="T:System.Object"/> is equal to the current <see cref="T:System.Object"/>.
