@@ -29,16 +29,16 @@ namespace ProjectorToolkit.Tracking
         }
         public void Bind(TrackerBinding binding)
         {
-            ProximityAdapter fta = new ProximityAdapter(binding.PositionOffset);
-            ProximityToolkit.Presence.PresenceBase fp = proximitySpace.GetPresence(binding.TrackerName);
+            ProximityAdapter adapter = new ProximityAdapter(binding.PositionOffset);
+            ProximityToolkit.Presence.PresenceBase presence = proximitySpace.GetPresence(binding.TrackerName);
             // Waits for the presence's embodiment before subscribing, so the first update pushed
             // below has data to use.
-            fp.WaitForEmbodiment(0);
-            fp.DataUpdated += new ProximityToolkit.Presence.PresenceHandler(fta.ProximityUpdate);
+            presence.WaitForEmbodiment(0);
+            presence.DataUpdated += new ProximityToolkit.Presence.PresenceHandler(adapter.ProximityUpdate);
             // Pushes the current state once right away, after BindTo, so the element gets its pose
             // before the next tracker update.
-            fta.BindTo(binding.Element);
-            fta.ProximityUpdate(fp);
+            adapter.BindTo(binding.Element);
+            adapter.ProximityUpdate(presence);
         }
 
         private class ProximityAdapter
